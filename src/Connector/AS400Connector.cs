@@ -275,7 +275,7 @@ namespace AS400Exporter.Connector
             //STRIP SPECIAL CHARACTERS AND SPLIT INTO LINES
             foreach (string text in AS400RegexHelper.FindLines(ReceivedMessage))
             {
-                Console.WriteLine(text);
+                Console.WriteLine(AS400RegexHelper.RemoveSpecialCharacters(text));
             }
 
             //RETURN RECEIVED TEXT

@@ -111,11 +111,11 @@ namespace AS400Exporter.EmailService
                         {
                             if (FileName.Contains("TESL"))
                             {
-                                FilePath = string.Format(FileResource.PrivibexEdiDirectory + "\\{0}", FileName);
+                                FilePath = Path.Combine(FileResource.PrivibexEdiDirectory, FileName);
                             }
                             else
                             {
-                                FilePath = string.Format(FileResource.LornerenEdiDirectory + "\\{0}", FileName);
+                                FilePath = Path.Combine(FileResource.LornerenEdiDirectory, FileName);
                             }
 
                             if (!File.Exists(FilePath))
@@ -153,12 +153,12 @@ namespace AS400Exporter.EmailService
                         }
                         else if (FileName.ToUpper().Contains(".XLSX") && FileName.ToUpper().Contains("RELEASEDATA"))
                         {
-                            FilePath = string.Format(FileResource.PrivibexEdiDirectory + "\\{0}", FileName);
+                            FilePath = Path.Combine(FileResource.PrivibexEdiDirectory, FileName);
 
                             int Num = 1;
                             while (File.Exists(FilePath))
                             {
-                                FilePath = string.Format(FileResource.PrivibexEdiDirectory + "\\{0}", (Num + "_" + FileName));
+                                FilePath = Path.Combine(FileResource.PrivibexEdiDirectory, (Num + "_" + FileName));
                                 Num++;
                             }
 

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
 using AS400Exporter.Connector;
 using Common.Configurations;
 using Common.Resources;
@@ -31,6 +34,28 @@ namespace AS400Exporter.Tests
             Assert.Contains("FROM-NO NOT FOUND", Output);
             Assert.Contains(string.Format(LogResource.AS400EDIExport, 1), Output);
             Assert.Equal("EXPORTED 118-119", ExportedWindow());
+        }
+
+        [Fact]
+        public void SignOnGoesOnWhenTheHostSendsNothing()
+        {
+            //A HOST THAT TAKES THE CONNECTION AND NEVER ANSWERS
+            TcpListener SilentHost = new TcpListener(IPAddress.Loopback, 0);
+            SilentHost.Start();
+            AS400ExporterSettings AS400Config = ConfigurationManager.GetAS400ExporterSettings();
+            int AS400Port = AS400Config.AS400Port;
+            AS400Config.AS400Port = ((IPEndPoint)SilentHost.LocalEndpoint).Port;
+
+            try
+            {
+                Task<bool> SignOn = Task.Run(() => new AS400Connector().Connect());
+                Assert.True(SignOn.Wait(TimeSpan.FromSeconds(30)) && SignOn.Result);
+            }
+            finally
+            {
+                AS400Config.AS400Port = AS400Port;
+                SilentHost.Stop();
+            }
         }
 
         #endregion

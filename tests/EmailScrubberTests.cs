@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using AS400Exporter.EmailService;
 using Common.Resources;
 using Xunit;
@@ -23,7 +24,10 @@ namespace AS400Exporter.Tests
         [Fact]
         public void ScrubSavesEachAttachmentInItsPartnersFolder()
         {
-            MailboxHelper.FillInbox(MailboxHelper.EdiMessage("TESL0003.txt"), MailboxHelper.EdiMessage("PO0003.txt"), MailboxHelper.EdiMessage("ReleaseData.xlsx"));
+            //THIS ATTACHMENT HAS ITS NAME ONLY IN THE CONTENT DISPOSITION
+            MimeKit.MimeMessage NameInDispositionOnly = MailboxHelper.EdiMessage("PO0003.txt");
+            NameInDispositionOnly.Attachments.First().ContentType.Name = null;
+            MailboxHelper.FillInbox(MailboxHelper.EdiMessage("TESL0003.txt"), NameInDispositionOnly, MailboxHelper.EdiMessage("ReleaseData.xlsx"));
 
             string Output = Scrub();
 

@@ -249,8 +249,8 @@ namespace AS400Exporter.Connector
             //DECLARE THREAD SLEEP COUNT
             int ThreadSleepCount = 0;
 
-            //WHILE THE STREAM HAS NO AVAILABLE DATA
-            while (!Stream.DataAvailable)
+            //WHILE THE STREAM HAS NO AVAILABLE DATA, FOR UP TO 10 SECONDS
+            while (!Stream.DataAvailable && ThreadSleepCount < 10)
             {
                 //SLEEP FOR 1 SECOND
                 Thread.Sleep(1000);

@@ -104,10 +104,10 @@ namespace AS400Exporter.EmailService
                 {
                     foreach (MimeEntity attachment in attachments)
                     {
-                        string FileName = Path.GetFileName(attachment.ContentType.Name);
+                        string FileName = Path.GetFileName(attachment.ContentType.Name ?? attachment.ContentDisposition.FileName);
                         string FilePath = string.Empty;
 
-                        if (attachment.ContentType.Name.ToUpper().Contains(".TXT"))
+                        if (FileName.ToUpper().Contains(".TXT"))
                         {
                             if (FileName.Contains("TESL"))
                             {

@@ -21,61 +21,61 @@ namespace AS400Exporter.Connector
 
         public static string RemoveSpecialCharacters(string Input)
         {
-            string blnBfrChrs = Input;
+            string CleanedText = Input;
 
-            Regex myRegexC1 = new Regex(@"(\[[0-9];[0-9])");
-            MatchCollection myC1 = myRegexC1.Matches(Input);
-            if (myC1.Count > 0)
+            Regex OneDigitRowColumnRegex = new Regex(@"(\[[0-9];[0-9])");
+            MatchCollection OneDigitRowColumnMatches = OneDigitRowColumnRegex.Matches(Input);
+            if (OneDigitRowColumnMatches.Count > 0)
             {
-                foreach (Match myMatch in myC1)
+                foreach (Match TokenMatch in OneDigitRowColumnMatches)
                 {
-                    blnBfrChrs = blnBfrChrs.Replace(myMatch.Value, string.Empty);
+                    CleanedText = CleanedText.Replace(TokenMatch.Value, string.Empty);
                 }
             }
 
-            Regex myRegexC = new Regex(@"\[[0-9][a-z]", RegexOptions.IgnoreCase);
-            MatchCollection myC = myRegexC.Matches(Input);
-            if (myC.Count > 0)
+            Regex OneDigitCommandRegex = new Regex(@"\[[0-9][a-z]", RegexOptions.IgnoreCase);
+            MatchCollection OneDigitCommandMatches = OneDigitCommandRegex.Matches(Input);
+            if (OneDigitCommandMatches.Count > 0)
             {
-                foreach (Match myMatch in myC)
+                foreach (Match TokenMatch in OneDigitCommandMatches)
                 {
-                    blnBfrChrs = blnBfrChrs.Replace(myMatch.Value, string.Empty);
+                    CleanedText = CleanedText.Replace(TokenMatch.Value, string.Empty);
                 }
             }
 
-            Regex myRegexC2 = new Regex(@"\[[0-9][0-9];[0-9]");
-            MatchCollection myC2 = myRegexC2.Matches(Input);
-            if (myC2.Count > 0)
+            Regex TwoDigitRowColumnRegex = new Regex(@"\[[0-9][0-9];[0-9]");
+            MatchCollection TwoDigitRowColumnMatches = TwoDigitRowColumnRegex.Matches(Input);
+            if (TwoDigitRowColumnMatches.Count > 0)
             {
-                foreach (Match myMatch in myC2)
+                foreach (Match TokenMatch in TwoDigitRowColumnMatches)
                 {
-                    blnBfrChrs = blnBfrChrs.Replace(myMatch.Value, string.Empty);
+                    CleanedText = CleanedText.Replace(TokenMatch.Value, string.Empty);
                 }
             }
 
-            Regex myRegexC3 = new Regex(@"\[[0-9][0-9];");
-            MatchCollection myC3 = myRegexC3.Matches(Input);
-            if (myC3.Count > 0)
+            Regex TwoDigitRowRegex = new Regex(@"\[[0-9][0-9];");
+            MatchCollection TwoDigitRowMatches = TwoDigitRowRegex.Matches(Input);
+            if (TwoDigitRowMatches.Count > 0)
             {
-                foreach (Match myMatch in myC3)
+                foreach (Match TokenMatch in TwoDigitRowMatches)
                 {
-                    blnBfrChrs = blnBfrChrs.Replace(myMatch.Value, string.Empty);
+                    CleanedText = CleanedText.Replace(TokenMatch.Value, string.Empty);
                 }
             }
 
-            Regex myRegexC4 = new Regex(@"\[[0-9];");
-            MatchCollection myC4 = myRegexC4.Matches(Input);
-            if (myC4.Count > 0)
+            Regex OneDigitRowRegex = new Regex(@"\[[0-9];");
+            MatchCollection OneDigitRowMatches = OneDigitRowRegex.Matches(Input);
+            if (OneDigitRowMatches.Count > 0)
             {
-                foreach (Match myMatch in myC4)
+                foreach (Match TokenMatch in OneDigitRowMatches)
                 {
-                    blnBfrChrs = blnBfrChrs.Replace(myMatch.Value, string.Empty);
+                    CleanedText = CleanedText.Replace(TokenMatch.Value, string.Empty);
                 }
             }
 
-            blnBfrChrs = Regex.Replace(blnBfrChrs, @"[^\u0020-\u007F]", "");
+            CleanedText = Regex.Replace(CleanedText, @"[^\u0020-\u007F]", "");
 
-            return blnBfrChrs;
+            return CleanedText;
         }
     }
 }
